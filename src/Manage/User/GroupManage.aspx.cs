@@ -42,7 +42,7 @@ namespace EvreTix.WebSite.Manage.User
             B_Admin.CheckIsLogged();//检查后台用户登陆状态
             if (function.isAjax() && Request.Form["want"] != null)
             {
-                int gid = DataConvert.CLng(Request.Form["gid"]);
+                int gid = DataConverter.CLng(Request.Form["gid"]);
                 if (gid == 0)
                 {
                     Response.Clear(); Response.End();
@@ -83,7 +83,7 @@ namespace EvreTix.WebSite.Manage.User
                     }
                     else if (Request.QueryString["action"] == "del")
                     {
-                        string ids = bll.GetDelGroupIDs(DataConvert.CLng(Request.QueryString["id"]),GroupDT);
+                        string ids = bll.GetDelGroupIDs(DataConverter.CLng(Request.QueryString["id"]),GroupDT);
                         foreach (string groupid in ids.Split(','))
                         {
                             XmlDocument doc = new XmlDocument();
@@ -273,7 +273,7 @@ namespace EvreTix.WebSite.Manage.User
         /// <returns>层数</returns>
         public int GetDepth(string ParentID)
         {
-            int ChildID2 = DataConvert.CLng(ParentID);//父会员组
+            int ChildID2 = DataConverter.CLng(ParentID);//父会员组
             int layer = 0;//目录深度
             DataTable dt = GroupDT;
             DataView dr = dt.DefaultView;
@@ -281,7 +281,7 @@ namespace EvreTix.WebSite.Manage.User
             while (ChildID2 > 0)
             {
                 dr.RowFilter = "GroupID=" + ChildID2;
-                ChildID2 = DataConvert.CLng(dr.ToTable().Rows[0]["ParentGroupID"]);
+                ChildID2 = DataConverter.CLng(dr.ToTable().Rows[0]["ParentGroupID"]);
                 layer++; time++;
             }
             return layer;
