@@ -10,16 +10,16 @@ namespace EvreTix.BLL
     /// </summary>
     public class B_Group
     {
-        private const string Fields = "SELECT GroupID, GroupName, ParentGroupID, RegSelect, IsDefault FROM MemberGroup";
+        private const string SelectSql = "SELECT GroupID, GroupName, ParentGroupID, RegSelect, IsDefault FROM MemberGroup";
         /// <summary>全部会员组</summary>
         public DataTable Select_All()
         {
-            return SqlHelper.ExecuteTable(Fields);
+            return SqlHelper.ExecuteTable(SelectSql);
         }
         /// <summary>直属子会员组</summary>
         public DataTable GetChildGroup(int gid)
         {
-            return SqlHelper.ExecuteTable(Fields + " WHERE ParentGroupID=@p0", gid);
+            return SqlHelper.ExecuteTable(SelectSql + " WHERE ParentGroupID=@p0", gid);
         }
         /// <summary>设为默认会员组,其他组取消默认</summary>
         public void SetDefaultGroup(int id)
