@@ -38,6 +38,12 @@ post "$URL/User/GroupManage.aspx" txtPage=2
 t "page size 2 shows the first two groups of 2 pages" 'rows 5 2 && has "id=\"PageSize\">2<"'
 get "$URL/User/GroupManage.aspx?txtPage=2&Currentpage=2"
 t "the Currentpage=2 link shows page 2" 'rows 1 && has "id=\"Nowpage\">2<"'
+post "$URL/User/GroupManage.aspx" txtPage=-1
+t "a page size of -1 in the box keeps 10 a page" 'rows 5 2 1'
+get "$URL/User/GroupManage.aspx?txtPage=2&Currentpage=5"
+t "a page past the last shows the last page" 'rows 1 && has "id=\"Nowpage\">2<"'
+get "$URL/User/GroupManage.aspx?txtPage=abc"
+t "a page size in the link that is not a number keeps 10 a page" 'rows 5 2 1'
 ajax() { get -H "X-Requested-With: XMLHttpRequest" -d "want=1&gid=$1" "$URL/User/GroupManage.aspx"; }
 ajax 2
 t "ajax: a group's sub-groups, indented a tree_line4 a level, with member counts" \

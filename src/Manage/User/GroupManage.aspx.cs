@@ -133,15 +133,16 @@ namespace EvreTix.WebSite.Manage.User
                     Currentpage = 1;
                 }
                 pds.DataSource = dts.DefaultView;
-                if (string.IsNullOrEmpty(txtPage.Text) && !string.IsNullOrEmpty(Request.QueryString["txtPage"]))
+                if (string.IsNullOrEmpty(txtPage.Text) && DataConverter.CLng(Request.QueryString["txtPage"]) > 0)
                 {
-                    pds.PageSize = Convert.ToInt32(Request.QueryString["txtPage"]); ;
+                    pds.PageSize = DataConverter.CLng(Request.QueryString["txtPage"]); ;
                 }
-                if (!string.IsNullOrEmpty(txtPage.Text))
+                if (DataConverter.CLng(txtPage.Text) > 0)
                 {
-                    pds.PageSize = Convert.ToInt32(txtPage.Text);
+                    pds.PageSize = DataConverter.CLng(txtPage.Text);
                 }
                 pds.AllowPaging = true;
+                if (Currentpage > pds.PageCount) Currentpage = pds.PageCount;
                 pds.CurrentPageIndex = Currentpage - 1;
                 if (dts != null && pds.PageSize >= dts.Rows.Count)
                 {
