@@ -274,15 +274,15 @@ namespace EvreTix.WebSite.Manage.User
         /// <returns>层数</returns>
         public int GetDepth(string ParentID)
         {
-            int ChildID2 = DataConverter.CLng(ParentID);//父会员组
+            int parentGroupID = DataConverter.CLng(ParentID);//父会员组
             int layer = 0;//目录深度
             DataTable dt = GroupDT;
             DataView dr = dt.DefaultView;
             int time = 0;
-            while (ChildID2 > 0)
+            while (parentGroupID > 0)
             {
-                dr.RowFilter = "GroupID=" + ChildID2;
-                ChildID2 = DataConverter.CLng(dr.ToTable().Rows[0]["ParentGroupID"]);
+                dr.RowFilter = "GroupID=" + parentGroupID;
+                parentGroupID = DataConverter.CLng(dr.ToTable().Rows[0]["ParentGroupID"]);
                 layer++; time++;
             }
             return layer;
