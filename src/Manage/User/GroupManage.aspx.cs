@@ -278,12 +278,11 @@ namespace EvreTix.WebSite.Manage.User
             int layer = 0;//目录深度
             DataTable dt = GroupDT;
             DataView dr = dt.DefaultView;
-            int time = 0;
             while (parentGroupID > 0)
             {
                 dr.RowFilter = "GroupID=" + parentGroupID;
                 parentGroupID = DataConverter.CLng(dr.ToTable().Rows[0]["ParentGroupID"]);
-                layer++; time++;
+                layer++;
             }
             return layer;
         }
