@@ -135,7 +135,7 @@ namespace EvreTix.WebSite.Manage.User
                 pds.DataSource = dts.DefaultView;
                 if (string.IsNullOrEmpty(txtPage.Text) && DataConverter.CLng(Request.QueryString["txtPage"]) > 0)
                 {
-                    pds.PageSize = DataConverter.CLng(Request.QueryString["txtPage"]); ;
+                    pds.PageSize = DataConverter.CLng(Request.QueryString["txtPage"]);
                 }
                 if (DataConverter.CLng(txtPage.Text) > 0)
                 {
